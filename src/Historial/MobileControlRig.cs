@@ -40,6 +40,7 @@ namespace UnityStandardAssets.CrossPlatformInput
         {
             foreach (Transform t in transform)
             {
+                t.gameObject.SetActive(enabled);
             }
         }
     }
