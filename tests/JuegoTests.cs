@@ -28,6 +28,15 @@ public class JuegoTests {
 		return salida.ToString ();
 	}
 
+	// la tienda con lo guardado: monedas y si la ambulancia 2 esta bloqueada (la 3 lo esta)
+	static SelectAmbuController tienda (int dinero, int c2Lock) {
+		PlayerPrefs.SetInt ("dineroFull", dinero);
+		PlayerPrefs.SetInt ("c2Lock", c2Lock);
+		PlayerPrefs.SetInt ("c3Lock", 1);
+		Anfitrion.abre ("SeleccAmbulancia");
+		return script<SelectAmbuController> ();
+	}
+
 	public JuegoTests () {
 		AndroidNativeFunctions.connected = true;
 	}
@@ -43,11 +52,7 @@ public class JuegoTests {
 
 	[Fact]
 	public void eleccion_de_ambulancia_desde_lo_guardado () {
-		PlayerPrefs.SetInt ("dineroFull", 1500);
-		PlayerPrefs.SetInt ("c2Lock", 0);
-		PlayerPrefs.SetInt ("c3Lock", 1);
-		Anfitrion.abre ("SeleccAmbulancia");
-		SelectAmbuController c = script<SelectAmbuController> ();
+		SelectAmbuController c = tienda (1500, 0);
 		Assert.Equal ("1500$", c.dinerito.text);
 		Assert.Equal (new[] { "c1", "c2", "b3" }, new[] { c.ima_cam1, c.ima_cam2, c.ima_cam3 }.Select (i => i.sprite.name));
 
@@ -64,11 +69,7 @@ public class JuegoTests {
 
 	[Fact]
 	public void desbloqueo_con_monedas () {
-		PlayerPrefs.SetInt ("dineroFull", 1500);
-		PlayerPrefs.SetInt ("c2Lock", 1);
-		PlayerPrefs.SetInt ("c3Lock", 1);
-		Anfitrion.abre ("SeleccAmbulancia");
-		SelectAmbuController c = script<SelectAmbuController> ();
+		SelectAmbuController c = tienda (1500, 1);
 
 		Anfitrion.ejecuta ("OnCamion 3");
 		Assert.Equal ("UNLOCK THIS TRUCK\nFOR 2000 COINS?", c.pregunta_precio.text);
@@ -94,10 +95,7 @@ public class JuegoTests {
 
 	[Fact]
 	public void video_premiado_solo_con_internet () {
-		PlayerPrefs.SetInt ("dineroFull", 0);
-		PlayerPrefs.SetInt ("c2Lock", 1);
-		Anfitrion.abre ("SeleccAmbulancia");
-		SelectAmbuController c = script<SelectAmbuController> ();
+		SelectAmbuController c = tienda (0, 1);
 		Anfitrion.ejecuta ("OnCamion 2");
 		Anfitrion.ejecuta ("OnVideo");
 		Assert.Equal ("100$", c.dinerito.text);
