@@ -19,7 +19,7 @@ namespace UnityEngine {
 		public string name { get; set; }
 
 		public static T FindObjectOfType<T> () where T : Object =>
-			Engine.objects.Where (o => o.activeInHierarchy).SelectMany (o => o.components).OfType<T> ().FirstOrDefault ();
+			Engine.Live<T> (Engine.objects).FirstOrDefault ();
 
 		public static void DontDestroyOnLoad (GameObject target) => target.kept = true;
 	}
@@ -107,11 +107,12 @@ namespace UnityEngine {
 	public static class Engine {
 		public static readonly List<GameObject> objects = new List<GameObject> ();
 
-		internal static List<MonoBehaviour> Live (IEnumerable<GameObject> of) =>
-			of.Where (o => o.activeInHierarchy).SelectMany (o => o.components).OfType<MonoBehaviour> ().ToList ();
+		// the components of type T on the active objects among `of`
+		internal static List<T> Live<T> (IEnumerable<GameObject> of) =>
+			of.Where (o => o.activeInHierarchy).SelectMany (o => o.components).OfType<T> ().ToList ();
 
 		static void StartNew () {
-			foreach (var b in Live (objects).Where (b => !b.started)) {
+			foreach (var b in Live<MonoBehaviour> (objects).Where (b => !b.started)) {
 				b.started = true;
 				b.Send ("Start");
 			}
@@ -122,8 +123,8 @@ namespace UnityEngine {
 			Time.deltaTime = seconds * Time.timeScale;
 			Input.released = released;
 			StartNew ();
-			foreach (var b in Live (objects)) b.Send ("Update");
-			foreach (var b in Live (objects)) b.Resume ();
+			foreach (var b in Live<MonoBehaviour> (objects)) b.Send ("Update");
+			foreach (var b in Live<MonoBehaviour> (objects)) b.Resume ();
 			Input.released = KeyCode.None;
 			SceneManager.LoadPending ();
 			StartNew ();
@@ -216,7 +217,7 @@ namespace UnityEngine.SceneManagement {
 		internal static void LoadPending () {
 			if (pending == null) return;
 			var unloaded = Engine.objects.Where (o => !o.kept).ToList ();
-			foreach (var b in Engine.Live (unloaded)) b.Send ("OnDisable");
+			foreach (var b in Engine.Live<MonoBehaviour> (unloaded)) b.Send ("OnDisable");
 			Engine.objects.RemoveAll (unloaded.Contains);
 			active = pending;
 			pending = null;
@@ -224,7 +225,7 @@ namespace UnityEngine.SceneManagement {
 			building = true;
 			builder?.Invoke (active);
 			building = false;
-			foreach (var b in Engine.Live (Engine.objects.Skip (before))) b.Send ("OnEnable");
+			foreach (var b in Engine.Live<MonoBehaviour> (Engine.objects.Skip (before))) b.Send ("OnEnable");
 		}
 	}
 }

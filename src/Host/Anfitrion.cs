@@ -89,7 +89,7 @@ public static class Anfitrion {
 			return;
 		}
 		object[] argumentos = partes.Skip (1).Select (p => (object) int.Parse (p)).ToArray ();
-		foreach (MonoBehaviour script in Engine.Live (Engine.objects.Where (o => !o.kept))) {
+		foreach (MonoBehaviour script in Engine.Live<MonoBehaviour> (Engine.objects.Where (o => !o.kept))) {
 			MethodInfo boton = script.GetType ().GetMethod (partes[0], BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
 			if (boton != null && boton.GetParameters ().Select (p => p.ParameterType).SequenceEqual (argumentos.Select (a => a.GetType ()))) {
 				boton.Invoke (script, argumentos);
