@@ -44,11 +44,15 @@ namespace GoogleMobileAds.Api {
 	}
 
 	public class InterstitialAd {
+		public event EventHandler<EventArgs> OnAdLoaded;
 		bool loaded;
 
 		public InterstitialAd (string adUnitId) { }
 
-		public void LoadAd (AdRequest request) => loaded = true;
+		public void LoadAd (AdRequest request) {
+			loaded = true;
+			OnAdLoaded?.Invoke (this, EventArgs.Empty);
+		}
 
 		public void Show () {
 			if (loaded) Console.WriteLine ("interstitial ad shown");

@@ -102,11 +102,19 @@ public class JuegoTests {
 		Assert.Equal (100, PlayerPrefs.GetInt ("dineroFull", 0));
 		Assert.False (visible (c.emergente_unlock));
 
+		// se sale sin internet y se vuelve: la tienda anterior ya no oye el video
 		AndroidNativeFunctions.connected = false;
+		Anfitrion.ejecuta ("OnBack");
 		Anfitrion.abre ("SeleccAmbulancia");
 		c = script<SelectAmbuController> ();
 		Assert.Contains ("toast: You need internet connection", consola ("OnVideo"));
 		Assert.Equal ("100$", c.dinerito.text);
+
+		// vuelve internet con la tienda abierta
+		AndroidNativeFunctions.connected = true;
+		string salida = consola ("OnVideo");
+		Assert.Single (salida.Split ('\n'), l => l.StartsWith ("HandleRewardBasedVideoOpened"));
+		Assert.Equal ("200$", c.dinerito.text);
 		Anfitrion.ejecuta ("OnBack");
 	}
 

@@ -187,10 +187,15 @@ public class SelectAmbuController : MonoBehaviour {
 
 	void OnDisable(){
 
-		if (AndroidNativeFunctions.isConnectInternet ()) {
+		if (tiene_publi_video) {
+			tiene_publi_video = false;
 			rewardBasedVideo.OnAdLoaded -= HandleRewardBasedVideoLoaded_v;
+			rewardBasedVideo.OnAdFailedToLoad -= HandleRewardBasedVideoFailedToLoad_v;
+			rewardBasedVideo.OnAdOpening -= HandleRewardBasedVideoOpened_v;
+			rewardBasedVideo.OnAdStarted -= HandleRewardBasedVideoStarted_v;
 			rewardBasedVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded_v;
 			rewardBasedVideo.OnAdClosed -= HandleRewardBasedVideoClosed_v;
+			rewardBasedVideo.OnAdLeavingApplication -= HandleRewardBasedVideoLeftApplication_v;
 		}
 	}
 
@@ -199,6 +204,11 @@ public class SelectAmbuController : MonoBehaviour {
 
 
 		if (AndroidNativeFunctions.isConnectInternet ()) {
+
+			// sin internet al empezar: el video se prepara ahora
+			if (!tiene_publi_video) {
+				init_video ();
+			}
 
 			// si ha cargado el video lo muestro
 			if (rewardBasedVideo.IsLoaded ()) {

@@ -26,10 +26,10 @@ public class UnityManager : MonoBehaviour {
 		SceneManager.LoadScene (escena);
 	}
 
-	// publicidad a pantalla completa, al momento
+	// publicidad a pantalla completa, en cuanto carga
 	public void ForcePub () {
 		InterstitialAd pub = new InterstitialAd (clave_pub);
+		pub.OnAdLoaded += (sender, args) => pub.Show ();
 		pub.LoadAd (new AdRequest.Builder ().Build ());
-		pub.Show ();
 	}
 }
