@@ -48,7 +48,6 @@ public class Juego2Controller : MonoBehaviour{
 		Time.timeScale =  1;
 		inicia_cuerpo ();
 
-		ParticleSystem part =  humo.GetComponent<ParticleSystem>();
 
 
 

@@ -48,7 +48,6 @@ public class JuegoController : MonoBehaviour{
 		Time.timeScale =  1;
 		inicia_cuerpo ();
 
-		ParticleSystem part =  humo.GetComponent<ParticleSystem>();
 
 
 
