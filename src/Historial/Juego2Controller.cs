@@ -95,9 +95,9 @@ public class Juego2Controller : MonoBehaviour{
 
 		oculta_caminos ();
 
-		int a = UnityEngine.Random.Range (1, 6);
+		int camino_alea = UnityEngine.Random.Range (1, 6);
 		
-		switch (a) {
+		switch (camino_alea) {
 
 		case 1:
 			
